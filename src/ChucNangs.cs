@@ -1,0 +1,15 @@
+using PSC.UseFul;
+
+/// <summary>
+/// Repository for table:ChucNang
+/// </summary>
+namespace QUADARIO.KhachHang
+{
+    public class ChucNangs: Repository<ChucNang>
+    {
+        public ChucNangs()
+        {
+
+        }
+    }
+}

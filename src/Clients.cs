@@ -1,0 +1,15 @@
+using PSC.UseFul;
+
+/// <summary>
+/// Repository for table:Client
+/// </summary>
+namespace QUADARIO.KhachHang
+{
+    public class Clients : Repository<Client>
+    {
+        public Clients()
+        {
+
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using PSC.UseFul;
+
+namespace QUADARIO.KhachHang
+{
+    public class DanhSachNgayNghis : Repository<DanhSachNgayNghi>
+    {
+        public DanhSachNgayNghis() { }
+    }
+}

@@ -1,0 +1,14 @@
+using PSC.UseFul;
+
+/// <summary>
+/// Repository for table:DoiTuongDuocPhanQuyen
+/// </summary>
+namespace QUADARIO.KhachHang
+{
+    public class DoiTuongDuocPhanQuyens : Repository<DoiTuongDuocPhanQuyen>
+    {
+        public DoiTuongDuocPhanQuyens()
+        {
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using PSC.UseFul;
+
+/// <summary>
+/// Repository for table:DonViPhanMem
+/// </summary>
+namespace QUADARIO.KhachHang
+{
+    public class DonViPhanMems: Repository<DonViPhanMem>
+    {
+        public DonViPhanMems()
+        {
+        }
+    }
+}

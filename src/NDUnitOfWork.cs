@@ -1,0 +1,8 @@
+using PSC.UseFul;
+namespace QUADARIO.KhachHang
+{
+	public class NDUnitOfWork:UnitOfWork
+	{
+		public NDUnitOfWork() : base(new NDDb()) {}
+	}
+}

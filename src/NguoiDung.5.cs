@@ -1,0 +1,15 @@
+using System.Web;
+using KyThuatDamBao;
+using NDModel;
+using Newtonsoft.Json;
+using System.Dynamic;
+using LinqToDB;
+using LinqToDB.Mapping;
+using LinqToDB.Configuration;
+using System.Data.SqlClient;
+namespace QUADARIO.KhachHang
+{
+    public partial class NguoiDung
+    {
+    }
+}

@@ -1,0 +1,14 @@
+using PSC.UseFul;
+
+/// <summary>
+/// Repository for table:NguoiDungThuocNhomQuyen
+/// </summary>
+namespace QUADARIO.KhachHang
+{
+    public class NguoiDungThuocNhomQuyens: Repository<NguoiDungThuocNhomQuyen>
+    {
+        public NguoiDungThuocNhomQuyens()
+        {
+        }
+    }
+}

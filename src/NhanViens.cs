@@ -1,0 +1,14 @@
+using PSC.UseFul;
+
+/// <summary>
+/// Repository for table:NhanVien
+/// </summary>
+namespace QUADARIO.KhachHang
+{
+    public class NhanViens: Repository<NhanVien>
+    {
+        public NhanViens()
+        {
+        }
+    }
+}
