@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.ComponentModel.DataAnnotations;
-using PSC.UseFul.Data;
 
 namespace QUADARIO.KhachHang
 {

@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Data.Common;
+using System.Linq;
+using System.Security.Cryptography;
 using System.Text;
 
 
@@ -24,6 +27,19 @@ namespace QUADARIO.KhachHang
             if (value != null && value.ToString() == "getdate()")
                 return DateTime.Now;
             return value;
+        }
+        /// <summary>
+        /// The selected values joined with commas for "Id IN (…)", nulls left out; '' when none.
+        /// </summary>
+        public static string CommaSeparate<T, TValue>(this IEnumerable<T> items, Func<T, TValue> select)
+        {
+            var values = items.Select(select).Where(v => v != null).ToList();
+            return values.Count == 0 ? "''" : string.Join(",", values);
+        }
+        public static string AsEncodeMD5(this string value)
+        {
+            using (var md5 = MD5.Create())
+                return string.Concat(md5.ComputeHash(Encoding.UTF8.GetBytes(value)).Select(b => b.ToString("x2")));
         }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using PSC.UseFul;
 
 namespace QUADARIO.KhachHang
 {

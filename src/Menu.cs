@@ -31,6 +31,7 @@ namespace QUADARIO.KhachHang
 
         public Menu()
         {
+            DanhSachMenuCons = new List<Menu>();
         }
 
         public Menu(bool defaults)

@@ -1,4 +1,3 @@
-using PSC.UseFul;
 namespace QUADARIO.KhachHang
 {
 	public class NDUnitOfWork:UnitOfWork

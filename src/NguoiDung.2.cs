@@ -1,7 +1,5 @@
 using Microsoft.AspNet.Identity.EntityFramework;
 using Microsoft.AspNet.Identity;
-using PSC.UseFul;
-using PSC.UseFul.Mvc;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -10,10 +8,6 @@ using System.Linq;
 using System.Web;
 using System.Runtime.Caching;
 using System.Data.Entity.Core.Objects;
-using PSC.UseFul.Validation;
-using PSC.UseFul.Enums;
-using PSC.UseFul.Paging;
-using PSC.UseFul.Collections;
 using System.Linq.Expressions;
 
 namespace QUADARIO.KhachHang
@@ -61,7 +55,7 @@ namespace QUADARIO.KhachHang
                     #region Phong Ban
                     case "pb":
                         {
-                            var query = "select top 10 pb.Id,pb.Ten, dv.Id dvId, dv.Ten TenDonVi from PhongBan pb inner join PhongBan dv on dv.Id = pb.PhongBanParentId";
+                            var query = "select top 10 pb.Id,pb.Ten,pb.Loai, dv.Id dvId, dv.Ten TenDonVi from PhongBan pb inner join PhongBan dv on dv.Id = pb.PhongBanParentId";
                             var lstWhere = " Contains(pb.Ten ,@0)";
                             var lstWhereDv = "";
                             if (dvId != null)

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using PetaPoco;
 using System.Data;
 using System.Data.SqlClient;
-using DaoTao.Core;
 
 namespace QUADARIO.KhachHang
 {

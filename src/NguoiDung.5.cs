@@ -1,6 +1,4 @@
 using System.Web;
-using KyThuatDamBao;
-using NDModel;
 using Newtonsoft.Json;
 using System.Dynamic;
 using LinqToDB;

@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using PSC.SBI;
 using Lucene.Net;
-using PSC.UseFul;
 using System.Linq.Expressions;
 using System.Data.Common;
 using System.Runtime.Caching;
@@ -137,7 +135,7 @@ namespace QUADARIO.KhachHang
                     ut.Insert<QUADARIO.KhachHang.LichSuNguoiDung>(lsND);
                     ut.Complete();
                 }
-                catch (PSC.SBI.BusinessLayerException bex)
+                catch (BusinessLayerException bex)
                 {
                     throw (bex);
                 }
@@ -230,7 +228,7 @@ namespace QUADARIO.KhachHang
                     }
                     ut.Complete();
                 }
-                catch (PSC.SBI.BusinessLayerException bex)
+                catch (BusinessLayerException bex)
                 {
                     throw (bex);
                 }
@@ -257,7 +255,7 @@ namespace QUADARIO.KhachHang
                     ut.Delete<QUADARIO.KhachHang.NguoiDung>(this);
                     ut.Complete();
                 }
-                catch (PSC.SBI.BusinessLayerException bex)
+                catch (BusinessLayerException bex)
                 {
                     throw (bex);
                 }

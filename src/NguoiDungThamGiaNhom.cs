@@ -1,8 +1,6 @@
 using System;
 using System.Web;
 
-using KyThuatDamBao;
-using NDModel;
 using Newtonsoft.Json;
 using System.Dynamic;
 using LinqToDB;
@@ -12,7 +10,7 @@ using System.Data.SqlClient;
 
 namespace QUADARIO.KhachHang
 {
-    public class NguoiDungThamGiaNhom : NDModel.Entity<NguoiDungThamGiaNhom>
+    public class NguoiDungThamGiaNhom : Entity<NguoiDungThamGiaNhom>
     {
         public NguoiDungThamGiaNhom() { }
 

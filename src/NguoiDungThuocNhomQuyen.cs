@@ -1,8 +1,6 @@
 using System;
 using System.Web;
 using System.Data;
-using KyThuatDamBao;
-using NDModel;
 using System.Linq;
 using Newtonsoft.Json;
 using System.Dynamic;
@@ -12,7 +10,7 @@ using LinqToDB.Configuration;
 using System.Data.SqlClient;
 namespace QUADARIO.KhachHang
 {
-    public class NguoiDungThuocNhomQuyen : NDModel.Entity<NguoiDungThuocNhomQuyen>
+    public class NguoiDungThuocNhomQuyen : Entity<NguoiDungThuocNhomQuyen>
     {
         public NhomQuyen NhomQuyen
         {

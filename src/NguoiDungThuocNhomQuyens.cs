@@ -1,4 +1,3 @@
-using PSC.UseFul;
 
 /// <summary>
 /// Repository for table:NguoiDungThuocNhomQuyen

@@ -1,8 +1,6 @@
 using System;
 using System.Web;
 
-using KyThuatDamBao;
-using NDModel;
 using Newtonsoft.Json;
 using System.Dynamic;
 using LinqToDB;

@@ -1,7 +1,5 @@
 using System;
 using System.Web;
-using KyThuatDamBao;
-using NDModel;
 using Newtonsoft.Json;
 using System.Dynamic;
 using LinqToDB;
@@ -10,7 +8,7 @@ using LinqToDB.Configuration;
 using System.Data.SqlClient;
 namespace QUADARIO.KhachHang
 {
-    public class NhanVien : NDModel.Entity<NhanVien>
+    public class NhanVien : Entity<NhanVien>
     {
         public NhanVien() { }
         public override void Delete()

@@ -1,4 +1,3 @@
-using PSC.UseFul;
 using System.Collections.Generic;
 using System.Linq;
 

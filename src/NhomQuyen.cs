@@ -1,7 +1,5 @@
 using System;
 using System.Web;
-using KyThuatDamBao;
-using NDModel;
 using Newtonsoft.Json;
 using System.Dynamic;
 using LinqToDB;
@@ -10,7 +8,7 @@ using LinqToDB.Configuration;
 using System.Data.SqlClient;
 namespace QUADARIO.KhachHang
 {
-    public class NhomQuyen : NDModel.Entity<NhomQuyen>
+    public class NhomQuyen : Entity<NhomQuyen>
     {
         public NhomQuyen() { }
 

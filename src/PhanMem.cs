@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
-using PSC.UseFul.Data;
 using System.ComponentModel.DataAnnotations.Schema;
 
 namespace QUADARIO.KhachHang

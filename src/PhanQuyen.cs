@@ -1,7 +1,5 @@
 using System;
 using System.Web;
-using KyThuatDamBao;
-using NDModel;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,7 +11,7 @@ using LinqToDB.Configuration;
 using System.Data.SqlClient;
 namespace QUADARIO.KhachHang
 {
-    public class PhanQuyen : NDModel.Entity<PhanQuyen>
+    public class PhanQuyen : Entity<PhanQuyen>
     {
 
         /// <summary>

@@ -1,4 +1,3 @@
-using PSC.UseFul;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -30,9 +30,9 @@ namespace QUADARIO.KhachHang
         /// <summary>
         /// Retrieves multiple records given the where clause and params
         /// </summary>
-        public virtual IEnumerable<T> All(string where = null, string orderBy = null, int top = 0, params object[] parms)
+        public virtual IEnumerable<T> All(string where = null, string orderBy = null, int top = 0, params object[] args)
         {
-            return t.All(where, orderBy, top, parms);
+            return t.All(where, orderBy, top, args);
         }
 
         /// <summary>

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Runtime.Caching;
-using VALRIVIA;
-using VALRIVIA.UseFul;
 
 namespace QUADARIO.KhachHang
 {
