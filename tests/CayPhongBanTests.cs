@@ -1,0 +1,90 @@
+using System.Linq;
+using Xunit;
+
+namespace QUADARIO.KhachHang.Tests
+{
+    /// <summary>
+    /// Root (1) holds the units A (2, CapTiepNhan 1) and B (3); A holds the department 4 and the
+    /// group 5, which also hangs under Root by PhongBanTheoNhomParentId.
+    /// </summary>
+    public class CayPhongBanTests : DbTest
+    {
+        readonly NguoiDung nguoiDung;
+
+        public CayPhongBanTests()
+        {
+            AddPhongBan("Root", null, null);
+            var a = new PhongBan { Ten = "Sở <A>", Loai = "donvi", PhongBanParentId = 1, ThuTu = 1, CapTiepNhan = 1 };
+            a.Insert();
+            AddPhongBan("Sở B", "donvi", 1, 2);
+            AddPhongBan("Phòng Tổ chức", "phongban", 2, 1);
+            new PhongBan { Ten = "Nhóm 1", Loai = "nhom", PhongBanParentId = 2, PhongBanTheoNhomParentId = 1, ThuTu = 2 }.Insert();
+            nguoiDung = AddNguoiDung("an@example.vn", "Nguyễn", "An", 2, 4);
+            AddNguoiDung("binh@example.vn", "Trần", "Bình <b>", 2, 2);
+        }
+
+        static string Shape(TreeNode<PhongBan> node)
+        {
+            return node.Data.Id + (node.Children.Count == 0 ? "" : "(" + string.Join(",", node.Children.Select(Shape)) + ")");
+        }
+
+        [Fact]
+        public void Trees_AreBuiltFromTheRows()
+        {
+            Assert.Equal("1(2,3)", Shape(SecurityCache.PhongBanTree));
+            SecurityCache.Clear(SecurityCache.PhongBanTreeKey);
+            Assert.Equal("1(2(4,5),3)", Shape(SecurityCache.PhongBanTree_V1));
+            Assert.Equal("1(5)", Shape(SecurityCache.PhongBanTree_V2));
+            SecurityCache.Clear(SecurityCache.PhongBanTreeKey);
+            Assert.Equal("1(2(4,5),3)", Shape(SecurityCache.DonViPhongBanTree));
+            Assert.Equal("1(2)", Shape(SecurityCache.PhongBanTreeCapTiepNhan));
+            SecurityCache.Clear(SecurityCache.PhongBanTreeKey);
+            var cuaMotNguoi = SecurityCache.DonViTreeCuaMotNguoi(nguoiDung.Id);
+            Assert.Equal(4, cuaMotNguoi.Data.Id);
+            Assert.Equal(2, cuaMotNguoi.Parent.Data.Id);
+            Assert.Equal(new[] { "Sở <A>", "Cấp Huyện", "Cấp Xã" }, SecurityCache.CapTiepNhan.Select(p => p.Ten));
+        }
+
+        [Fact]
+        public void Markup_NamesTheRightNodes_Encoded()
+        {
+            var rendered = SecurityCache.PhongBanTreeRendered(null);
+            Assert.StartsWith("<li><label for= 'subfolder1'><span ng-non-bindable>Root</span> <a ng-click = _aClickThemDonVi(1,'')", rendered);
+            Assert.Contains("<ol id='1'></ol>", rendered);
+            Assert.Contains("subfolder1", SecurityCache.PhongBanTreeRendered(null, "nhom"));
+
+            rendered = SecurityCache.PhongBanCapTiepNhanTreeRendered(2);
+            Assert.StartsWith("<li><label for= 'subfolder2'>1.<span ng-non-bindable>S", rendered);
+            Assert.Contains("&lt;A&gt;", rendered);
+            Assert.DoesNotContain("<A>", rendered);
+
+            rendered = SecurityCache.PhongBanTreeRenderByParent(null, "cap");
+            Assert.StartsWith("<li><label for= 'subfolder2'>1.", rendered);
+            Assert.Contains("&lt;A&gt; <a ng-click = \"_aClickThemDonVi(2,'donvi')\"", rendered);
+            Assert.Contains("<li class='file'><label>2.S", rendered);
+            Assert.Contains("_aClickXoaDonVi(3)", rendered);
+            Assert.Contains("_aClickXoaDonVi(4)", SecurityCache.PhongBanTreeRenderByParent(2, "cap"));
+            Assert.Contains("_aClickXoaDonVi(5)", SecurityCache.PhongBanTreeRenderByParent(null));
+
+            rendered = SecurityCache.PhongBanCapTiepNhanTreeRenderByParent(1);
+            Assert.Contains("_aClickXemHoSo(2)", rendered);
+            Assert.DoesNotContain("_aClickXemHoSo(3)", rendered);
+            rendered = SecurityCache.DanhSachDonViTreeRenderByParent(1);
+            Assert.Contains("_aClickXemKhachHang(2)", rendered);
+            Assert.Contains("_aClickXemKhachHang(3)", rendered);
+
+            rendered = SecurityCache.PhongBanTreeRenderByParentDonVi(1);
+            Assert.Contains("subfolder2", rendered);
+            Assert.Contains("subfolder3", rendered);
+            Assert.Equal("", SecurityCache.PhongBanTreeRenderByParentDonVi(2));
+
+            rendered = SecurityCache.PhongBanTreeAndUserRenderByParentDonVi(2);
+            Assert.Contains("_lblClickChose('donvi', 4)", rendered);
+            Assert.Contains("_lblClickChose('donvi', 5)", rendered);
+            Assert.Contains("<li id=\"idNhanVien2\"", rendered);
+            Assert.Contains("&lt;b&gt;</a>", rendered);
+            Assert.DoesNotContain("<b>", rendered);
+            Assert.DoesNotContain("idNhanVien" + nguoiDung.Id, rendered);
+        }
+    }
+}
