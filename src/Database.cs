@@ -145,11 +145,7 @@ namespace QUADARIO.KhachHang
                 var dataSet = new DataSet();
                 using (var reader = command.ExecuteReader())
                     while (!reader.IsClosed)
-                    {
-                        var table = new DataTable();
-                        table.Load(reader);
-                        dataSet.Tables.Add(table);
-                    }
+                        dataSet.Tables.Add().Load(reader);
                 return dataSet;
             });
         }
