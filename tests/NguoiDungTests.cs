@@ -8,6 +8,26 @@ namespace QUADARIO.KhachHang.Tests
     {
         const string Md5Of123456 = "e10adc3949ba59abbe56e057f20f883e";
 
+        PhongBan donVi;
+        NhomQuyen nhomQuyen;
+        NhomLamViec nhom;
+
+        /// <summary>
+        /// Gives the user a new role group, work group and staff row in a new unit.
+        /// </summary>
+        NguoiDung WithLists(NguoiDung nguoiDung)
+        {
+            donVi = AddPhongBan("Sở Nội vụ", "donvi", null);
+            nhomQuyen = new NhomQuyen { Ten = "Quản trị" };
+            nhomQuyen.Insert();
+            nhom = new NhomLamViec { Ten = "Nhóm 1" };
+            nhom.Insert();
+            nguoiDung.DanhSachNhomQuyenCuaNguoiDung = new List<NhomQuyen> { nhomQuyen };
+            nguoiDung.DanhSachNhomLamViecCuaNguoiDung = new List<NhomLamViec> { nhom };
+            nguoiDung.DanhSachThongTinNhanVienCuaNguoiDung = new List<NhanVien> { new NhanVien { PhongBanId = donVi.Id } };
+            return nguoiDung;
+        }
+
         static List<LichSuNguoiDung> LichSu(int? nguoiDungId)
         {
             return new LichSuNguoiDungs().All("NguoiDungId = @0", "Id", 0, nguoiDungId).ToList();
@@ -16,18 +36,10 @@ namespace QUADARIO.KhachHang.Tests
         [Fact]
         public void Insert_StoresTheUserItsListsAndOneHistoryRow()
         {
-            var donVi = AddPhongBan("Sở Nội vụ", "donvi", null);
-            var nhomQuyen = new NhomQuyen { Ten = "Quản trị" };
-            nhomQuyen.Insert();
-            var nhom = new NhomLamViec { Ten = "Nhóm 1" };
-            nhom.Insert();
-            var nguoiDung = new NguoiDung
+            var nguoiDung = WithLists(new NguoiDung
             {
-                Email = "kh@example.vn", MatKhau = "bimat", Loai = "khachhang", UpdatePasss = true, MatKhauCu = "x", TenPhongBan = "y", PhongBanId = 9,
-                DanhSachNhomQuyenCuaNguoiDung = new List<NhomQuyen> { nhomQuyen },
-                DanhSachNhomLamViecCuaNguoiDung = new List<NhomLamViec> { nhom },
-                DanhSachThongTinNhanVienCuaNguoiDung = new List<NhanVien> { new NhanVien { PhongBanId = donVi.Id } }
-            };
+                Email = "kh@example.vn", MatKhau = "bimat", Loai = "khachhang", UpdatePasss = true, MatKhauCu = "x", TenPhongBan = "y", PhongBanId = 9
+            });
 
             var id = nguoiDung.Insert();
 
@@ -66,18 +78,7 @@ namespace QUADARIO.KhachHang.Tests
         [Fact]
         public void Single_FillsTheFiveLists()
         {
-            var donVi = AddPhongBan("Sở Nội vụ", "donvi", null);
-            var nhomQuyen = new NhomQuyen { Ten = "Quản trị" };
-            nhomQuyen.Insert();
-            var nhom = new NhomLamViec { Ten = "Nhóm 1" };
-            nhom.Insert();
-            var nguoiDung = new NguoiDung("an@example.vn", "An", "Nguyễn", "09", "TS")
-            {
-                DanhSachNhomQuyenCuaNguoiDung = new List<NhomQuyen> { nhomQuyen },
-                DanhSachNhomLamViecCuaNguoiDung = new List<NhomLamViec> { nhom },
-                DanhSachThongTinNhanVienCuaNguoiDung = new List<NhanVien> { new NhanVien { PhongBanId = donVi.Id } }
-            };
-            var id = nguoiDung.Insert();
+            var id = WithLists(new NguoiDung("an@example.vn", "An", "Nguyễn", "09", "TS")).Insert();
 
             var loaded = KhachHangContext.NguoiDungs.Single(id);
 
