@@ -222,6 +222,7 @@ namespace QUADARIO.KhachHang
                             foreach (var ds1 in DanhSachThongTinNhanVienCuaNguoiDung)
                             {
                                 ds1.ThuocDonViId = this.DonViId;
+                                ds1.NguoiDungId = this.Id;
                                 ut.Insert<QUADARIO.KhachHang.NhanVien>(ds1);
                             }
                         }

@@ -19,7 +19,9 @@ namespace QUADARIO.KhachHang
 
         public override Int32 Insert()
         {
-            return base.Insert();
+            var id = base.Insert();
+            SecurityCache.Clear("NhanVienKey");
+            return id;
         }
         public override void Update()
         {

@@ -72,7 +72,7 @@ namespace QUADARIO.KhachHang
                 SecurityCache.Clear("PhongBanTreeCapTiepNhanKey");
                 SecurityCache.Clear("CapTiepNhanKey");
                 SecurityCache.Clear("PhongBanTreeRendered_V1");
-                SecurityCache.Clear("PhongBanTreeRendered_V2");
+                SecurityCache.Clear("PhongBanTreeKey2");
 
             }
         }
@@ -91,6 +91,7 @@ namespace QUADARIO.KhachHang
                 SecurityCache.Clear("PhongBanTreeKey");
                 SecurityCache.Clear("PhongBanTreeCapTiepNhanKey");
                 SecurityCache.Clear("CapTiepNhanKey");
+                SecurityCache.Clear("PhongBanTreeKey2");
                 SecurityCache.Clear("PhongBanTreeRendered_V1");
             }
         }

@@ -43,6 +43,13 @@ namespace QUADARIO.KhachHang.Tests
             Assert.Equal(4, cuaMotNguoi.Data.Id);
             Assert.Equal(2, cuaMotNguoi.Parent.Data.Id);
             Assert.Equal(new[] { "Sở <A>", "Cấp Huyện", "Cấp Xã" }, SecurityCache.CapTiepNhan.Select(p => p.Ten));
+
+            var nhom = KhachHangContext.PhongBans.Single(5);
+            nhom.Ten = "Nhóm 2";
+            nhom.Update();
+            Assert.Equal("Nhóm 2", SecurityCache.PhongBanTree_V2.Children.Single().Data.Ten);
+            nhom.Delete();
+            Assert.Equal("1", Shape(SecurityCache.PhongBanTree_V2));
         }
 
         [Fact]

@@ -145,8 +145,9 @@ namespace QUADARIO.KhachHang.Tests
         }
 
         [Fact]
-        public void NhanVien_UpdateAndDelete_ClearTheCache()
+        public void NhanVien_InsertUpdateDelete_ClearTheCache()
         {
+            Assert.Empty(SecurityCache.NhanViens);
             var nhanVien = new NhanVien { PhongBanId = 1, ChucVuText = "Chuyên viên" };
             nhanVien.Insert();
             Assert.Equal("Chuyên viên", SecurityCache.NhanViens.Single().ChucVuText);

@@ -122,7 +122,7 @@ namespace QUADARIO.KhachHang.Tests
             loaded.Ten = "Bình";
             loaded.DanhSachNhomQuyenCuaNguoiDung = new List<NhomQuyen> { moi };
             loaded.DanhSachNhomLamViecCuaNguoiDung = new List<NhomLamViec>();
-            loaded.DanhSachThongTinNhanVienCuaNguoiDung.Single().PhongBanId = phong.Id;
+            loaded.DanhSachThongTinNhanVienCuaNguoiDung = new List<NhanVien> { new NhanVien { PhongBanId = phong.Id } };
             loaded.Update();
 
             var after = KhachHangContext.NguoiDungs.Single(nguoiDung.Id);
@@ -132,6 +132,7 @@ namespace QUADARIO.KhachHang.Tests
             var nhanVien = after.DanhSachThongTinNhanVienCuaNguoiDung.Single();
             Assert.Equal(phong.Id, nhanVien.PhongBanId);
             Assert.Equal(donVi.Id, nhanVien.ThuocDonViId);
+            Assert.Equal(1, KhachHangContext.NhanViens.Count());
             Assert.Equal(new[] { "Thêm", "Sửa", "Sửa" }, LichSu(nguoiDung.Id).Select(l => l.ThucHien));
 
             // An empty staff list keeps the staff rows.
