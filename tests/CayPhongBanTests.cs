@@ -25,7 +25,7 @@ namespace QUADARIO.KhachHang.Tests
 
         static string Shape(TreeNode<PhongBan> node)
         {
-            return node.Data.Id + (node.Children.Count == 0 ? "" : "(" + string.Join(",", node.Children.Select(Shape)) + ")");
+            return Shape(node, p => p.Id.ToString());
         }
 
         [Fact]

@@ -5,11 +5,6 @@ namespace QUADARIO.KhachHang.Tests
 {
     public class DanhMucTests : DbTest
     {
-        static string Shape<T>(TreeNode<T> node, System.Func<T, string> ten)
-        {
-            return ten(node.Data) + (node.Children.Count == 0 ? "" : "(" + string.Join(",", node.Children.Select(n => Shape(n, ten))) + ")");
-        }
-
         [Fact]
         public void DonViHanhChinhTree_MakesItsRoot_AndRendersItsNodes()
         {

@@ -1,5 +1,7 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using QUADARIO.KhachHang;
 using Xunit;
 
@@ -33,6 +35,14 @@ namespace QUADARIO.KhachHang.Tests
             var phongBan = new PhongBan { Ten = ten, Loai = loai, PhongBanParentId = parentId, ThuTu = thuTu };
             phongBan.Insert();
             return phongBan;
+        }
+
+        /// <summary>
+        /// The tree written as label(child,child…), to compare in one assertion.
+        /// </summary>
+        protected static string Shape<T>(TreeNode<T> node, Func<T, string> label)
+        {
+            return label(node.Data) + (node.Children.Count == 0 ? "" : "(" + string.Join(",", node.Children.Select(n => Shape(n, label))) + ")");
         }
 
         /// <summary>

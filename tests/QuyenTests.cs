@@ -16,7 +16,7 @@ namespace QUADARIO.KhachHang.Tests
 
         static string Shape(TreeNode<Menu> node)
         {
-            return node.Data.Id + (node.Data.An == true ? "*" : "") + (node.Children.Count == 0 ? "" : "(" + string.Join(",", node.Children.Select(Shape)) + ")");
+            return Shape(node, m => m.Id + (m.An == true ? "*" : ""));
         }
 
         [Fact]
