@@ -20,7 +20,7 @@ namespace QUADARIO.KhachHang
             var lst = new List<DropdownDataSelect>();
             if (!String.IsNullOrEmpty(keyword))
             {
-                keyword = $"\"{keyword}\"";
+                keyword = $"\"{keyword.Replace("\"", " ")}\"";
                 switch (type)
                 {
                     #region Nguoi Dung
@@ -139,7 +139,7 @@ namespace QUADARIO.KhachHang
                     #region Don Vi, Phong Ban
                     case "dvpb":
                         {
-                            var query = @"select top 10 pb.Id, pb.Ten, dv.Loai , dv.Id dvId, dv.Ten TenDonVi from PhongBan pb
+                            var query = @"select top 10 pb.Id, pb.Ten, pb.Loai , dv.Id dvId, dv.Ten TenDonVi from PhongBan pb
                                 left join PhongBan dv on dv.Id = pb.PhongBanParentId";
                             var lstWhere = "Contains(pb.Ten,@0)" + (dvId != null ? " AND dv.Id =" + dvId.Value.ToString() : "");
                             var lstResult = KhachHangContext.Query(query + " Where pb.Loai != 'nhom' and " + lstWhere, keyword);

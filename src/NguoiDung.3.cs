@@ -23,6 +23,22 @@ namespace QUADARIO.KhachHang
                     {
                         var ketqua = new DropdownKhachHang()
                         {
+                            TenDayDu = item["StudentName"].ToString(),
+                            TenHienThi = item["StudentName"].ToString(),
+                            SoCMND = item["IDCard"].ToString(),
+                            NoiCapCMND = item["IssuePlaceIDCard"].ToString(),
+                            DiaChi = item["PermanentResidence"].ToString(),
+                            QuocTich = item["CountryName"].ToString(),
+                            Email = item["Email"].ToString(),
+                            SoDT = item["ContactPersonPhone"].ToString(),
+                            MaSinhVien = item["StudentID"].ToString(),
+                            MaKhoaHoc = item["CourseID"].ToString(),
+                            MaKhoaHocGoc = item["OriginCourseID"].ToString(),
+                            MaNganhHoc = item["OlogyID"].ToString(),
+                            MaLop = item["ClassStudentID"].ToString(),
+                            TinhTrangSinhVien = item["StudyStatusName"].ToString(),
+                            MaKhoa = item["DepartmentID"].ToString(),
+                            TenKhoa = item["DepartmentName"].ToString(),
                             NgaySinh = item["BirthDay"] != DBNull.Value && !string.IsNullOrEmpty(item["BirthDay"].ToString()) ? (DateTime?)DateTime.Parse(item["BirthDay"].ToString()) : null
 
                         };
@@ -35,7 +51,7 @@ namespace QUADARIO.KhachHang
             if (!string.IsNullOrEmpty(keyword))
             {
                 var keyword1 = "%" + keyword + "%";
-                var keyword_1 = "\"" + keyword + "\"";
+                var keyword_1 = "\"" + keyword.Replace("\"", " ") + "\"";
 
                 var sql = "select * from NguoiDung";
                 var where = "(Loai = 'khachhang' or Loai = 'vanglai')";

@@ -35,7 +35,7 @@ namespace QUADARIO.KhachHang
             this.HoVaTenDem = ho;
             this.SoDT = sdt;
             this.HocHamHocViVietTat = hochamhocvi;
-            this.MatKhau = ("123456").AsEncodeMD5();
+            this.MatKhau = "123456";
             this.TenDangNhap = email; 
             this.KhongChoDangNhap = false;
             this.DoiMatKhauKhiDangNhapLanDau = true;
@@ -180,6 +180,7 @@ namespace QUADARIO.KhachHang
                         if (this.UpdatePasss)
                         {
                             if (MatKhauCu.AsEncodeMD5() == nguoiDungHienTai.MatKhau) this.MatKhau = this.MatKhauMoi.AsEncodeMD5();
+                            else throw new BusinessLayerException("MatKhauCu", "Mật khẩu cũ không đúng");
                         }
                         ut.Update<QUADARIO.KhachHang.NguoiDung>(this);
                         if (this.DanhSachNhomQuyenCuaNguoiDung != null)

@@ -41,6 +41,8 @@ namespace QUADARIO.KhachHang
                 SecurityCache.Clear("PhongBanKey");
                 SecurityCache.Clear("PhongBanDicKey");
                 SecurityCache.Clear("PhongBanTreeKey");
+                SecurityCache.Clear("PhongBanTreeKey1");
+                SecurityCache.Clear("DonViPhongBanTreeKey");
                 SecurityCache.Clear("PhongBanTreeKey2");
                 SecurityCache.Clear("PhongBanTreeCapTiepNhanKey");
                 SecurityCache.Clear("CapTiepNhanKey");
@@ -69,6 +71,8 @@ namespace QUADARIO.KhachHang
                 SecurityCache.Clear("PhongBanKey");
                 SecurityCache.Clear("PhongBanDicKey");
                 SecurityCache.Clear("PhongBanTreeKey");
+                SecurityCache.Clear("PhongBanTreeKey1");
+                SecurityCache.Clear("DonViPhongBanTreeKey");
                 SecurityCache.Clear("PhongBanTreeCapTiepNhanKey");
                 SecurityCache.Clear("CapTiepNhanKey");
                 SecurityCache.Clear("PhongBanTreeRendered_V1");
@@ -89,6 +93,8 @@ namespace QUADARIO.KhachHang
                 SecurityCache.Clear("PhongBanKey");
                 SecurityCache.Clear("PhongBanDicKey");
                 SecurityCache.Clear("PhongBanTreeKey");
+                SecurityCache.Clear("PhongBanTreeKey1");
+                SecurityCache.Clear("DonViPhongBanTreeKey");
                 SecurityCache.Clear("PhongBanTreeCapTiepNhanKey");
                 SecurityCache.Clear("CapTiepNhanKey");
                 SecurityCache.Clear("PhongBanTreeKey2");

@@ -18,7 +18,7 @@ namespace QUADARIO.KhachHang
         }
         public override IEnumerable<PhongBan> Paged(out int totalRows, string where = null, string orderBy = null, int page = 0, int pageSize = 10, params object[] parms)
         {
-            var result = base.Paged(out totalRows, where, orderBy, page, pageSize, parms).Where(i=>i.Ten != "Root");
+            var result = base.Paged(out totalRows, (where.IsNullOrEmpty() ? "" : "(" + where + ") AND ") + "ISNULL(Ten, '') != 'Root'", orderBy, page, pageSize, parms);
 
             return result;
         }

@@ -23,12 +23,14 @@ namespace QUADARIO.KhachHang
         public static readonly string NhanVienKey = "NhanVienKey";
         static readonly string CapTiepNhanKey = "CapTiepNhanKey";
         static readonly string ChucVuKey = "ChucVuKey";
+        static readonly string DonViPhongBanTreeKey = "DonViPhongBanTreeKey";
+        static readonly string DonViTreeCuaMotNguoiKey = "DonViTreeCuaMotNguoiKey";
         static readonly string NhomQuyenKey = "NhomQuyenKey";
         
         public static readonly string PhanMemKey = "PhanMemKey";
         public static readonly string DonViHanhChinhTreeKey = "DonViHanhChinhTreeKey";
         public static readonly string PhongBanTreeKey = "PhongBanTreeKey";
-        public static readonly string PhongBanTreeKey_V1 = "PhongBanTreeKey";
+        public static readonly string PhongBanTreeKey_V1 = "PhongBanTreeKey1";
         public static readonly string PhongBanTreeKey_V2 = "PhongBanTreeKey2";
         public static readonly string PhongBanTreeRendered_V1 = "PhongBanTreeRendered_V1";
         public static readonly string PhongBanTreeCapTiepNhanKey = "PhongBanTreeCapTiepNhanKey";
@@ -313,9 +315,11 @@ namespace QUADARIO.KhachHang
                     var list = KhachHangContext.Menus.All(orderBy: "[MenuChaId], [ThuTu]").ToList();
 
                     bool added;
+                    int count;
                     do
                     {
                         added = true;
+                        count = parent.Elements.Count;
 
                         foreach (var node in list)
                         {
@@ -333,7 +337,7 @@ namespace QUADARIO.KhachHang
                                 added = false;
                             }
                         }
-                    } while (!added);
+                    } while (!added && parent.Elements.Count > count);
                     Add(MenusKey, parent, DateTime.Now.AddHours(24), CacheItemPriority.Default);
                 }
 
@@ -355,9 +359,11 @@ namespace QUADARIO.KhachHang
                     var list = KhachHangContext.Menus.All(orderBy: "[MenuChaId], [ThuTu]").ToList();
 
                     bool added;
+                    int count;
                     do
                     {
                         added = true;
+                        count = parent.Elements.Count;
 
                         foreach (var node in list)
                         {
@@ -380,7 +386,7 @@ namespace QUADARIO.KhachHang
                                 added = false;
                             }
                         }
-                    } while (!added);
+                    } while (!added && parent.Elements.Count > count);
                     Add(MenusKey, parent, DateTime.Now.AddHours(24), CacheItemPriority.Default);
                 }
 
@@ -399,9 +405,11 @@ namespace QUADARIO.KhachHang
                 a = list.Where(t => t.ParentId == null).SingleOrDefault();
                 parent = new TreeNode<PhanMem>(new PhanMem { Id = a.Id, Ten = a.Ten});
                 bool added;
+                int count;
                 do
                 {
                     added = true;
+                    count = parent.Elements.Count;
 
                     foreach (var node in list)
                     {
@@ -419,7 +427,7 @@ namespace QUADARIO.KhachHang
                             added = false;
                         }
                     }
-                } while (!added);
+                } while (!added && parent.Elements.Count > count);
                 Add(PhanMemKey, parent, DateTime.Now.AddHours(24), CacheItemPriority.Default);
             }
 
@@ -466,9 +474,11 @@ namespace QUADARIO.KhachHang
                         var list = KhachHangContext.DonViHanhChinhs.All(orderBy: "[ChaId], [ThuTu]").ToList();
 
                         bool added;
+                        int count;
                         do
                         {
                             added = true;
+                            count = parent.Elements.Count;
 
                             foreach (var node in list)
                             {
@@ -486,7 +496,7 @@ namespace QUADARIO.KhachHang
                                     added = false;
                                 }
                             }
-                        } while (!added);
+                        } while (!added && parent.Elements.Count > count);
 
                         Add(DonViHanhChinhTreeKey, parent, DateTime.Now.AddHours(24), CacheItemPriority.Default);
                     }
@@ -509,9 +519,11 @@ namespace QUADARIO.KhachHang
                         var list = KhachHangContext.PhongBans.All(where: "Loai='donvi'",orderBy: "[PhongBanParentId], [ThuTu]").ToList();
 
                         bool added;
+                        int count;
                         do
                         {
                             added = true;
+                            count = parent.Elements.Count;
 
                             foreach (var node in list)
                             {
@@ -529,7 +541,7 @@ namespace QUADARIO.KhachHang
                                     added = false;
                                 }
                             }
-                        } while (!added);
+                        } while (!added && parent.Elements.Count > count);
 
                         Add(PhongBanTreeKey, parent, DateTime.Now.AddHours(24), CacheItemPriority.Default);
                     }
@@ -639,7 +651,7 @@ namespace QUADARIO.KhachHang
         }
         public static string PhongBanTreeRendered(int? phongbanId, string expand = null)
         {
-            Clear("PhongBanTreeKey");
+            Clear("PhongBanTreeKey1");
             Clear("PhongBanTreeKey2");
             var rendered = cache[PhongBanTreeRendered_V1] as string;
 
@@ -679,7 +691,7 @@ namespace QUADARIO.KhachHang
         
         public static string PhongBanTreeRenderByParent(int? phongbanParentId, string expand = null)
         {
-            Clear("PhongBanTreeKey");
+            Clear("PhongBanTreeKey1");
             Clear("PhongBanTreeKey2");
             var list = new List<TreeNode<PhongBan>>();
             if (expand == "cap")
@@ -704,12 +716,12 @@ namespace QUADARIO.KhachHang
                     {
                         innerHTML += "<label for= 'subfolder"+item.Data.Id+"'>" + MaHoaHtml(item.Data.Ten) +
                         @"</label>
-                 <input ng-click='_lblClickExpand("+item.Data.Id+")' type = 'checkbox' checked='checked' id='subfolder" + MaHoaHtml(item.Data.Ten) + @"' />";
+                 <input ng-click='_lblClickExpand("+item.Data.Id+")' type = 'checkbox' checked='checked' id='subfolder" + item.Data.Id + @"' />";
                     }
                     else
                     {
                         innerHTML += "<label for= 'subfolder" + item.Data.Id + "'>" + item.Data.ThuTu + "." + MaHoaHtml(item.Data.Ten) + " <a ng-click = \"_aClickThemDonVi(" + item.Data.Id+",'" + MaHoaChuoiBieuThuc(item.Data.Loai) + 
-                        @"')"" > Thêm </a> | <a ng-click = ""_aClickSuaDonVi(" + item.Data.Id + ",'" + MaHoaChuoiBieuThuc(item.Data.Loai) + @"')"" > Sửa </a> | <a ng-click = '_aClickXoaDonVi("+item.Data.Id + @")' > Xóa </a> |<a ui-sref='app.quanlynhanvien({ phongBanId: "+item.Data.Id+ @"})' target='_blank'>Xem người dùng </a></label><input ng-click='_lblClickExpand(" + item.Data.Id+ @")'' type = 'checkbox' id='subfolder" + item.Data.Id + @"' />";
+                        @"')"" > Thêm </a> | <a ng-click = ""_aClickSuaDonVi(" + item.Data.Id + ",'" + MaHoaChuoiBieuThuc(item.Data.Loai) + @"')"" > Sửa </a> | <a ng-click = '_aClickXoaDonVi("+item.Data.Id + @")' > Xóa </a> |<a ui-sref='app.quanlynhanvien({ phongBanId: "+item.Data.Id+ @"})' target='_blank'>Xem người dùng </a></label><input ng-click='_lblClickExpand(" + item.Data.Id+ @")' type = 'checkbox' id='subfolder" + item.Data.Id + @"' />";
                     }
 
                     innerHTML += "<ol id='" + item.Data.Id + "'>";
@@ -743,12 +755,12 @@ namespace QUADARIO.KhachHang
                     {
                         innerHTML += "<label for= 'subfolder" + item.Data.Id + "'>" + MaHoaHtml(item.Data.Ten) +
                         @"</label>
-                 <input ng-click='_lblClickExpand(" + item.Data.Id + ")' type = 'checkbox' checked='checked' id='subfolder" + MaHoaHtml(item.Data.Ten) + @"' />";
+                 <input ng-click='_lblClickExpand(" + item.Data.Id + ")' type = 'checkbox' checked='checked' id='subfolder" + item.Data.Id + @"' />";
                     }
                     else
                     {
                         innerHTML += "<label for= 'subfolder" + item.Data.Id + "'>" + item.Data.ThuTu+ "." + MaHoaHtml(item.Data.Ten) + (item.Data.CapTiepNhan != null ? (" | <a ng-click = _aClickXemHoSo(" + item.Data.Id + @") > Xem hồ sơ </a> ") : "") +
-                        @"</label><input ng-click='_lblClickExpand(" + item.Data.Id + ")'' type = 'checkbox' id='subfolder" + item.Data.Id + @"' />";
+                        @"</label><input ng-click='_lblClickExpand(" + item.Data.Id + ")' type = 'checkbox' id='subfolder" + item.Data.Id + @"' />";
                     }
 
                     innerHTML += "<ol id='" + item.Data.Id + "'>";
@@ -780,12 +792,12 @@ namespace QUADARIO.KhachHang
                     {
                         innerHTML += "<label for= 'subfolder" + item.Data.Id + "'>" + MaHoaHtml(item.Data.Ten) +
                         @"</label>
-                 <input ng-click='_lblClickExpand(" + item.Data.Id + ")' type = 'checkbox' checked='checked' id='subfolder" + MaHoaHtml(item.Data.Ten) + @"' />";
+                 <input ng-click='_lblClickExpand(" + item.Data.Id + ")' type = 'checkbox' checked='checked' id='subfolder" + item.Data.Id + @"' />";
                     }
                     else
                     {
                         innerHTML += "<label for= 'subfolder" + item.Data.Id + "'>" + item.Data.ThuTu+ "." + MaHoaHtml(item.Data.Ten) +
-                        " | <a ng-click = _aClickXemKhachHang(" + item.Data.Id + @")>Xem khách hàng </a></label><input ng-click='_lblClickExpand(" + item.Data.Id + ")'' type = 'checkbox' id='subfolder" + item.Data.Id + @"' />";
+                        " | <a ng-click = _aClickXemKhachHang(" + item.Data.Id + @")>Xem khách hàng </a></label><input ng-click='_lblClickExpand(" + item.Data.Id + ")' type = 'checkbox' id='subfolder" + item.Data.Id + @"' />";
                     }
 
                     innerHTML += "<ol id='" + item.Data.Id + "'>";
@@ -832,12 +844,12 @@ namespace QUADARIO.KhachHang
                     {
                         innerHTML += "<label for= 'subfolder" + item.Data.Id + "'>" + MaHoaHtml(item.Data.Ten) +
                         @"</label>
-                 <input ng-click='_lblClickExpand(" + item.Data.Id + ")' type = 'checkbox' checked='checked' id='subfolder" + MaHoaHtml(item.Data.Ten) + @"' />";
+                 <input ng-click='_lblClickExpand(" + item.Data.Id + ")' type = 'checkbox' checked='checked' id='subfolder" + item.Data.Id + @"' />";
                     }
                     else
                     {
                         innerHTML += "<label for= 'subfolder" + item.Data.Id + "'>" + item.Data.ThuTu+ "." + MaHoaHtml(item.Data.Ten) +
-                        " | <a ng-click = _aClickXemHoSo(" + item.Data.Id + @")>Xem hồ sơ </a></label><input ng-click='_lblClickExpand(" + item.Data.Id + ")'' type = 'checkbox' id='subfolder" + item.Data.Id + @"' />";
+                        " | <a ng-click = _aClickXemHoSo(" + item.Data.Id + @")>Xem hồ sơ </a></label><input ng-click='_lblClickExpand(" + item.Data.Id + ")' type = 'checkbox' id='subfolder" + item.Data.Id + @"' />";
                     }
 
                     innerHTML += "<ol id='" + item.Data.Id + "'>";
@@ -871,12 +883,12 @@ namespace QUADARIO.KhachHang
                         {
                             innerHTML += "<label for= 'subfolder" + item.Data.Id + "'>" + MaHoaHtml(item.Data.Ten) +
                             @"</label>
-                 <input ng-click='_lblClickExpand(" + item.Data.Id + ")' type = 'checkbox' checked='checked' id='subfolder" + MaHoaHtml(item.Data.Ten) + @"' />";
+                 <input ng-click='_lblClickExpand(" + item.Data.Id + ")' type = 'checkbox' checked='checked' id='subfolder" + item.Data.Id + @"' />";
                         }
                         else
                         {
                             innerHTML += "<label for= 'subfolder" + item.Data.Id + "'>" + MaHoaHtml(item.Data.Ten) +
-                            @"</label><input ng-click='_lblClickExpand(" + item.Data.Id + ")'' type = 'checkbox' id='subfolder" + item.Data.Id + @"' />";
+                            @"</label><input ng-click='_lblClickExpand(" + item.Data.Id + ")' type = 'checkbox' id='subfolder" + item.Data.Id + @"' />";
                         }
 
                         innerHTML += "<ol id='" + item.Data.Id + "'>";
@@ -886,7 +898,7 @@ namespace QUADARIO.KhachHang
                     else
                     {
                         innerHTML += "<li class='file'><label>" + MaHoaHtml(item.Data.Ten) +
-                        @"</label><input ng-click='_lblClickExpand(" + item.Data.Id + ")'' type = 'checkbox' id='subfolder" + item.Data.Id + @"' />";
+                        @"</label><input ng-click='_lblClickExpand(" + item.Data.Id + ")' type = 'checkbox' id='subfolder" + item.Data.Id + @"' />";
                         innerHTML += "</li>";
                     }
                 }
@@ -945,7 +957,7 @@ namespace QUADARIO.KhachHang
         {
             get
             {
-                var parent = cache[PhongBanTreeKey] as TreeNode<PhongBan>;
+                var parent = cache[DonViPhongBanTreeKey] as TreeNode<PhongBan>;
                 if (parent == null)
                     lock (locker)
                     {
@@ -955,9 +967,11 @@ namespace QUADARIO.KhachHang
                         var list = KhachHangContext.PhongBans.All(orderBy: "[PhongBanParentId], [ThuTu]").ToList();
 
                         bool added;
+                        int count;
                         do
                         {
                             added = true;
+                            count = parent.Elements.Count;
 
                             foreach (var node in list)
                             {
@@ -975,9 +989,9 @@ namespace QUADARIO.KhachHang
                                     added = false;
                                 }
                             }
-                        } while (!added);
+                        } while (!added && parent.Elements.Count > count);
 
-                        Add(PhongBanTreeKey, parent, DateTime.Now.AddHours(24), CacheItemPriority.Default);
+                        Add(DonViPhongBanTreeKey, parent, DateTime.Now.AddHours(24), CacheItemPriority.Default);
                     }
 
                 return parent;
@@ -985,7 +999,7 @@ namespace QUADARIO.KhachHang
         }
         public static TreeNode<PhongBan> DonViTreeCuaMotNguoi(int? nguoiDungId)
         {
-            var parent = cache[PhongBanTreeKey] as TreeNode<PhongBan>;
+            var parent = cache[DonViTreeCuaMotNguoiKey + nguoiDungId] as TreeNode<PhongBan>;
             if (parent == null)
                 lock (locker)
                 {
@@ -1013,12 +1027,15 @@ namespace QUADARIO.KhachHang
                                 if (follow != null)
                                 {
                                     follow.Parent = new TreeNode<PhongBan>(node);
+                                    follow.Parent.Children.Add(follow);
+                                    parent.Elements.Add(follow.Parent);
+                                    added = false;
                                 }
                             }
                         } while (!added);
                     }
 
-                    Add(PhongBanTreeKey, parent, DateTime.Now.AddHours(24), CacheItemPriority.Default);
+                    Add(DonViTreeCuaMotNguoiKey + nguoiDungId, parent, DateTime.Now.AddHours(24), CacheItemPriority.Default);
                 }
 
             return parent;
@@ -1039,9 +1056,11 @@ namespace QUADARIO.KhachHang
                         var list = KhachHangContext.PhongBans.All(where: "Loai='donvi' and CapTiepNhan is not null", orderBy: "[PhongBanParentId], [ThuTu]").ToList();
 
                         bool added;
+                        int count;
                         do
                         {
                             added = true;
+                            count = parent.Elements.Count;
 
                             foreach (var node in list.ToList())
                             {
@@ -1056,11 +1075,10 @@ namespace QUADARIO.KhachHang
                                 }
                                 else
                                 {
-                                    list.Remove(node);
                                     added = false;
                                 }
                             }
-                        } while (!added);
+                        } while (!added && parent.Elements.Count > count);
 
                         Add(PhongBanTreeCapTiepNhanKey, parent, DateTime.Now.AddHours(24), CacheItemPriority.Default);
                     }

@@ -137,7 +137,7 @@ namespace QUADARIO.KhachHang
                 {
                     result += "<label for= 'subfolder" + getId(Data) + "'>" +getThuTu(Data) + "." + NameHtml(getName(Data))
                     + " <a ng-click = _aClickSuaDonVi(" + getId(Data) + ",'"+ getLoai(Data) +"') > Sửa </a> | <a ng-click = '_aClickXoaDonVi(" + getId(Data) + ")' > Xóa </a> |<a ui-sref='app.quanlynhanvien({ phongBanId: "+getId(Data)+"})'>Xem người dùng </a></label>" +
-                        "<input ng-click='_lblClickExpand(" + getId(Data) + ")'' type = 'checkbox' id='subfolder" + getId(Data) + "' />";
+                        "<input ng-click='_lblClickExpand(" + getId(Data) + ")' type = 'checkbox' id='subfolder" + getId(Data) + "' />";
                 }
 
                 result += "<ol id='" + getId(Data) + "'>";
@@ -177,7 +177,7 @@ namespace QUADARIO.KhachHang
                 {
                     result += "<label for= 'subfolder" + getId(Data) + "'>" + getThuTu(Data) + "." + NameHtml(getName(Data))
                     + "</label>" +
-                        "<input ng-click='_lblClickExpand(" + getId(Data) + ")'' type = 'checkbox' id='subfolder" + getId(Data) + "' />";
+                        "<input ng-click='_lblClickExpand(" + getId(Data) + ")' type = 'checkbox' id='subfolder" + getId(Data) + "' />";
                 }
                 result += "<ol id='" + getId(Data) + "'>";
                 result += "</ol>";

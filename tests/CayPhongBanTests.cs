@@ -31,17 +31,20 @@ namespace QUADARIO.KhachHang.Tests
         [Fact]
         public void Trees_AreBuiltFromTheRows()
         {
+            // The unit 6 hangs under the department 4, the department 7 under a row that is gone.
+            AddPhongBan("Trung tâm", "donvi", 4);
+            AddPhongBan("Phòng lẻ", "phongban", 99);
+            var cuong = AddNguoiDung("cuong@example.vn", "Lê", "Cường", 2, 6);
+
+            var cuaMotNguoi = SecurityCache.DonViTreeCuaMotNguoi(cuong.Id);
+            Assert.Equal(new int?[] { 6, 4, 2 }, cuaMotNguoi.RenderList(p => p.Id, p => p.Ten, p => p.PhongBanParentId).Select(p => p.Id));
+            Assert.Equal("2(4(6))", Shape(cuaMotNguoi.Parent.Parent));
+            Assert.Equal(4, SecurityCache.DonViTreeCuaMotNguoi(nguoiDung.Id).Data.Id);
             Assert.Equal("1(2,3)", Shape(SecurityCache.PhongBanTree));
-            SecurityCache.Clear(SecurityCache.PhongBanTreeKey);
-            Assert.Equal("1(2(4,5),3)", Shape(SecurityCache.PhongBanTree_V1));
+            Assert.Equal("1(2(4(6),5),3)", Shape(SecurityCache.DonViPhongBanTree));
+            Assert.Equal("1(2(4(6),5),3)", Shape(SecurityCache.PhongBanTree_V1));
             Assert.Equal("1(5)", Shape(SecurityCache.PhongBanTree_V2));
-            SecurityCache.Clear(SecurityCache.PhongBanTreeKey);
-            Assert.Equal("1(2(4,5),3)", Shape(SecurityCache.DonViPhongBanTree));
             Assert.Equal("1(2)", Shape(SecurityCache.PhongBanTreeCapTiepNhan));
-            SecurityCache.Clear(SecurityCache.PhongBanTreeKey);
-            var cuaMotNguoi = SecurityCache.DonViTreeCuaMotNguoi(nguoiDung.Id);
-            Assert.Equal(4, cuaMotNguoi.Data.Id);
-            Assert.Equal(2, cuaMotNguoi.Parent.Data.Id);
             Assert.Equal(new[] { "Sở <A>", "Cấp Huyện", "Cấp Xã" }, SecurityCache.CapTiepNhan.Select(p => p.Ten));
 
             var nhom = KhachHangContext.PhongBans.Single(5);
@@ -50,6 +53,18 @@ namespace QUADARIO.KhachHang.Tests
             Assert.Equal("Nhóm 2", SecurityCache.PhongBanTree_V2.Children.Single().Data.Ten);
             nhom.Delete();
             Assert.Equal("1", Shape(SecurityCache.PhongBanTree_V2));
+
+            // Sở B (3) moves under the later unit 8, so the unit 9 under it is read before it.
+            var cuc = new PhongBan { Ten = "Cục", Loai = "donvi", PhongBanParentId = 2, CapTiepNhan = 1 };
+            cuc.Insert();
+            var soB = KhachHangContext.PhongBans.Single(3);
+            soB.PhongBanParentId = cuc.Id;
+            soB.CapTiepNhan = 2;
+            soB.Update();
+            new PhongBan { Ten = "Chi cục", Loai = "donvi", PhongBanParentId = 3, CapTiepNhan = 5 }.Insert();
+            Assert.Equal("1(2(8(3(9))))", Shape(SecurityCache.PhongBanTreeCapTiepNhan));
+            Assert.Equal("1(2(8(3(9)),4(6)))", Shape(SecurityCache.PhongBanTree_V1));
+            Assert.Equal("1(2(8(3(9)),4(6)))", Shape(SecurityCache.DonViPhongBanTree));
         }
 
         [Fact]

@@ -22,6 +22,8 @@ namespace QUADARIO.KhachHang.Tests
             Assert.StartsWith("<li><label for= 'subfolder" + tinh.Id + "'>2.", rendered);
             Assert.Contains("<li class='file'><label>3.", rendered);
             Assert.Equal(new[] { "Root", "Huyện B", "Tỉnh A", "Tỉnh C" }, SecurityCache.DonViHanhChinhs.Select(d => d.Ten));
+            new DonViHanhChinh { Ten = "Xã D" }.Insert();
+            Assert.Equal("Root(Tỉnh A(Huyện B),Tỉnh C)", Shape(SecurityCache.DonViHanhChinhTree, d => d.Ten));
         }
 
         [Fact]
@@ -132,6 +134,8 @@ namespace QUADARIO.KhachHang.Tests
             module.Delete();
             Assert.Equal(new[] { "Một cửa" }, KhachHangContext.PhanMems.All().Select(p => p.Ten));
             Assert.Equal(1, KhachHangContext.DonViPhanMems.Count());
+            new PhanMem { Ten = "Lẻ", Loai = "chucnang", ParentId = chucNang.Id, AppId = app.Id }.Insert();
+            Assert.Equal("Một cửa", Shape(SecurityCache.PhanMemTree(app.Id), p => p.Ten));
             new PhanMem { Ten = "Hồ sơ", Loai = "module", ParentId = app.Id, AppId = app.Id }.Insert();
             app.Delete();
             Assert.Equal(0, KhachHangContext.PhanMems.Count());

@@ -53,12 +53,12 @@ namespace QUADARIO.KhachHang.Tests
         }
 
         [Fact]
-        public void Insert_WithTheConstructor_HashesItsDefaultPasswordAgain_AndGivesNoNgayDangKyOutsideKhachHang()
+        public void Insert_WithTheConstructor_HashesItsDefaultPasswordOnce_AndGivesNoNgayDangKyOutsideKhachHang()
         {
             var id = new NguoiDung("an@example.vn", "An", "Nguyễn", "09", "TS").Insert();
 
             var nguoiDung = KhachHangContext.NguoiDungs.Single(id);
-            Assert.Equal("14e1b600b1fd579f47433b88e8d85291", nguoiDung.MatKhau);
+            Assert.Equal(Md5Of123456, nguoiDung.MatKhau);
             Assert.Equal("an@example.vn", nguoiDung.TenDangNhap);
             Assert.Null(nguoiDung.NgayDangKy);
         }
@@ -161,7 +161,7 @@ namespace QUADARIO.KhachHang.Tests
             nguoiDung.UpdatePasss = true;
             nguoiDung.MatKhauCu = "sai";
             nguoiDung.MatKhauMoi = "moi2";
-            nguoiDung.Update();
+            Assert.Equal("MatKhauCu", Assert.Throws<BusinessLayerException>(() => nguoiDung.Update()).ErrorCode);
             Assert.Equal(Md5Of123456, KhachHangContext.NguoiDungs.Single(id).MatKhau);
 
             nguoiDung.MatKhauCu = "123456";

@@ -55,9 +55,9 @@ namespace QUADARIO.KhachHang.Tests
             Assert.Equal(new[] { "Phòng 1", "Phòng 2", "Phòng 3", "Phòng 4" }, KhachHangContext.PhongBans.All(orderBy: "Ten").Select(p => p.Ten));
             Assert.Equal(2, KhachHangContext.PhongBans.All("Id IN (1,2)").Count());
             int total;
-            Assert.Equal(new[] { "Phòng 1" }, KhachHangContext.PhongBans.Paged(out total, page: 0, pageSize: 2).Select(p => p.Ten));
-            Assert.Equal(5, total);
-            Assert.Equal(new[] { "Phòng 2", "Phòng 3" }, KhachHangContext.PhongBans.Paged(out total, null, null, 1, 2).Select(p => p.Ten));
+            Assert.Equal(new[] { "Phòng 1", "Phòng 2" }, KhachHangContext.PhongBans.Paged(out total, page: 0, pageSize: 2).Select(p => p.Ten));
+            Assert.Equal(4, total);
+            Assert.Equal(new[] { "Phòng 3", "Phòng 4" }, KhachHangContext.PhongBans.Paged(out total, null, null, 1, 2).Select(p => p.Ten));
         }
 
         [Fact]

@@ -44,9 +44,11 @@ namespace QUADARIO.KhachHang.Tests
             new Menu { Ten = "Người dùng", MenuChaId = 1, ThuTu = 2, DuongDan = "/nguoidung", An = false }.Insert();
             new Menu { Ten = "Phòng ban", MenuChaId = 1, ThuTu = 1, DuongDan = "/phongban", An = true }.Insert();
             new Menu { Ten = "Chi tiết", MenuChaId = 2, ThuTu = 1, An = false }.Insert();
+            new Menu { Ten = "Mục", MenuChaId = 4, ThuTu = 1, An = false }.Insert();
+            new Menu { Ten = "Mục của menu đã xóa", MenuChaId = 99, ThuTu = 1, An = false }.Insert();
             AddPhanQuyen("NguoiDung", "an@example.vn", "Menu_2", true);
 
-            Assert.Equal("60(1(3*,2(4)))", Shape(SecurityCache.MenuTree));
+            Assert.Equal("60(1(3*,2(4(5))))", Shape(SecurityCache.MenuTree));
             Assert.Equal("60(1(3*,2*))", Shape(SecurityCache.MenuTreePermission("an@example.vn", KhongNhom)));
             Assert.Equal("60(1(3*,2))", Shape(SecurityCache.MenuTreePermission("binh@example.vn", KhongNhom)));
         }

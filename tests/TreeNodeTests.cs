@@ -46,7 +46,7 @@ namespace QUADARIO.KhachHang.Tests
                 + "<input ng-click='_lblClickExpand(1)' type = 'checkbox' checked='checked'  id='subfolder1' /><ol id='1'></ol></li>", Render(root));
             Assert.StartsWith("<li><label for= 'subfolder2'>1.<span ng-non-bindable>A</span> <a ng-click = _aClickSuaDonVi(2,'donvi') > Sửa </a>", Render(a));
             Assert.StartsWith("<li class='file'><label>2.<span ng-non-bindable>C&lt;</span> <a ng-click = _aClickSuaDonVi(4,'donvi') >", Render(c));
-            Assert.Equal("<li><label for= 'subfolder2'>1.<span ng-non-bindable>A</span></label><input ng-click='_lblClickExpand(2)'' type = 'checkbox' id='subfolder2' /><ol id='2'></ol></li>", Render2(a));
+            Assert.Equal("<li><label for= 'subfolder2'>1.<span ng-non-bindable>A</span></label><input ng-click='_lblClickExpand(2)' type = 'checkbox' id='subfolder2' /><ol id='2'></ol></li>", Render2(a));
             Assert.Equal("<li class='file'><label>2.<span ng-non-bindable>C&lt;</span></label></li>", Render2(c));
 
             var alone = new TreeNode<PhongBan>(new PhongBan { Id = 7, Ten = "X", ThuTu = 3 });
