@@ -147,12 +147,9 @@ namespace QUADARIO.KhachHang
                     list = new List<PhongBan>();
                     lock (locker)
                     {
-                        var temp1 = PhongBans.Where(t => t.CapTiepNhan == 1);
-                        list.AddRange(temp1);
-                        var temp2 = PhongBans.Where(t => t.CapTiepNhan == 2);
-                        list.AddRange(temp2);
-                        var temp3 = PhongBans.Where(t => t.CapTiepNhan == 5);
-                        list.AddRange(temp3);
+                        list.AddRange(PhongBans.Where(t => t.CapTiepNhan == 1));
+                        list.AddRange(PhongBans.Where(t => t.CapTiepNhan == 2));
+                        list.AddRange(PhongBans.Where(t => t.CapTiepNhan == 5));
 
                         list = list.OrderBy(t => t.ThuTu).ToList();
                         var cap1 = new PhongBan
@@ -291,11 +288,11 @@ namespace QUADARIO.KhachHang
 
         public static bool KiemTraQuyen(string doiTuongDuocPhanQuyen, int? chucNangId, string emailNguoiDangNhap, List<NhomQuyen> NhomQuyenCuaNguoiDangNhap)
         {
-            var temp = PhanQuyens.Where(t => t.DoiTuongDuocPhanQuyenId == doiTuongDuocPhanQuyen && t.ChucNangId == chucNangId);
-            var demenshipCount = temp.Where(t => t.LoaiDoiTuongSuDung == "NguoiDung" && t.TenDoiTuongSuDung == emailNguoiDangNhap && t.ChoPhep.Value).Count();
-            if (demenshipCount > 0) return true;
+            var phanQuyens = PhanQuyens.Where(t => t.DoiTuongDuocPhanQuyenId == doiTuongDuocPhanQuyen && t.ChucNangId == chucNangId);
+            var userCount = phanQuyens.Where(t => t.LoaiDoiTuongSuDung == "NguoiDung" && t.TenDoiTuongSuDung == emailNguoiDangNhap && t.ChoPhep.Value).Count();
+            if (userCount > 0) return true;
             var danhSachTenNhomQuyen = NhomQuyenCuaNguoiDangNhap.Select(t => t.Ten);
-            var groupCount = temp.Where(t => t.LoaiDoiTuongSuDung == "NhomQuyen" && danhSachTenNhomQuyen.Contains(t.TenDoiTuongSuDung) && t.ChoPhep.Value).Count();
+            var groupCount = phanQuyens.Where(t => t.LoaiDoiTuongSuDung == "NhomQuyen" && danhSachTenNhomQuyen.Contains(t.TenDoiTuongSuDung) && t.ChoPhep.Value).Count();
             if (groupCount > 0) return true;
             return false;
         }
@@ -371,12 +368,12 @@ namespace QUADARIO.KhachHang
                                 continue;
 
                             var follow = parent.FindNode(n => n.Data.Id == node.MenuChaId);
-                            var flagPermisson = KiemTraQuyen("Menu_"+node.Id, 1,emailNguoiDangNhap,nhomQuyenCuaNguoiDangNhap);
+                            var hasPermission = KiemTraQuyen("Menu_"+node.Id, 1,emailNguoiDangNhap,nhomQuyenCuaNguoiDangNhap);
                             if (follow != null)
                             {
                                 if(follow.Data.DuongDan=="" || follow.Data.DuongDan == null)
                                 {
-                                    node.An = flagPermisson || node.An.Value;
+                                    node.An = hasPermission || node.An.Value;
                                     follow.AddChild(node);
                                 }
                                 
@@ -398,12 +395,12 @@ namespace QUADARIO.KhachHang
             var parent = cache[PhanMemKey] as TreeNode<PhanMem>;
 
             List<PhanMem> list;
-            PhanMem a;
+            PhanMem root;
             lock (locker)
             {
                 list = KhachHangContext.PhanMems.All("AppId=@0", args: parentId).ToList();
-                a = list.Where(t => t.ParentId == null).SingleOrDefault();
-                parent = new TreeNode<PhanMem>(new PhanMem { Id = a.Id, Ten = a.Ten});
+                root = list.Where(t => t.ParentId == null).SingleOrDefault();
+                parent = new TreeNode<PhanMem>(new PhanMem { Id = root.Id, Ten = root.Ten});
                 bool added;
                 int count;
                 do
@@ -461,16 +458,16 @@ namespace QUADARIO.KhachHang
                 if (parent == null)
                     lock (locker)
                     {
-                        var parent1 = KhachHangContext.DonViHanhChinhs.Single("Ten = 'Root'");
-                        if (parent1 == null)
+                        var root = KhachHangContext.DonViHanhChinhs.Single("Ten = 'Root'");
+                        if (root == null)
                         {
-                            parent1 = new DonViHanhChinh()
+                            root = new DonViHanhChinh()
                             {
                                 Ten = "Root"
                             };
-                            parent1.Insert();
+                            root.Insert();
                         }
-                        parent = new TreeNode<DonViHanhChinh>(parent1);
+                        parent = new TreeNode<DonViHanhChinh>(root);
                         var list = KhachHangContext.DonViHanhChinhs.All(orderBy: "[ChaId], [ThuTu]").ToList();
 
                         bool added;
@@ -513,9 +510,9 @@ namespace QUADARIO.KhachHang
                 if (parent == null)
                     lock (locker)
                     {
-                        var parent1 = KhachHangContext.PhongBans.Single("PhongBanParentId is null");
+                        var root = KhachHangContext.PhongBans.Single("PhongBanParentId is null");
 
-                        parent = new TreeNode<PhongBan>(parent1);
+                        parent = new TreeNode<PhongBan>(root);
                         var list = KhachHangContext.PhongBans.All(where: "Loai='donvi'",orderBy: "[PhongBanParentId], [ThuTu]").ToList();
 
                         bool added;
@@ -557,16 +554,16 @@ namespace QUADARIO.KhachHang
                 if (parent == null)
                     lock (locker)
                     {
-                        var parent1 = KhachHangContext.PhongBans.Single("PhongBanParentId is null and PhongBanTheoNhomParentId is null");
+                        var root = KhachHangContext.PhongBans.Single("PhongBanParentId is null and PhongBanTheoNhomParentId is null");
                         
-                        parent = new TreeNode<PhongBan>(parent1);
+                        parent = new TreeNode<PhongBan>(root);
                         var list = KhachHangContext.PhongBans.All(where: "PhongBanParentId is not null", orderBy: " [PhongBanParentId], [ThuTu]").ToList();
 
                         bool added;
                         do
                         {
                             added = true;
-                            var temp = new List<PhongBan>();
+                            var pending = new List<PhongBan>();
                             foreach (var node in list)
                             {
                                 if (parent.FindNode(n => n.Data.Id == node.Id) != null)
@@ -581,13 +578,13 @@ namespace QUADARIO.KhachHang
                                 else
                                 {
                                     
-                                    temp.Add(node);
+                                    pending.Add(node);
                                 }
                             }
-                            if (list.Count == temp.Count || temp.Count==0) added = true;
+                            if (list.Count == pending.Count || pending.Count==0) added = true;
                             else
                             {
-                                list = temp;
+                                list = pending;
                                 added = false;
                             }
 
@@ -607,16 +604,16 @@ namespace QUADARIO.KhachHang
                 if (parent == null)
                     lock (locker)
                     {
-                        var parent1 = KhachHangContext.PhongBans.Single("PhongBanParentId is null and PhongBanTheoNhomParentId is null");
+                        var root = KhachHangContext.PhongBans.Single("PhongBanParentId is null and PhongBanTheoNhomParentId is null");
 
-                        parent = new TreeNode<PhongBan>(parent1);
+                        parent = new TreeNode<PhongBan>(root);
                         var list = KhachHangContext.PhongBans.All(where: "PhongBanTheoNhomParentId is not null", orderBy: " [PhongBanTheoNhomParentId], [ThuTu]").ToList();
 
                         bool added;
                         do
                         {
                             added = true;
-                            var temp = new List<PhongBan>();
+                            var pending = new List<PhongBan>();
                             foreach (var node in list)
                             {
                                 if (parent.FindNode(n => n.Data.Id == node.Id) != null)
@@ -631,13 +628,13 @@ namespace QUADARIO.KhachHang
                                 else
                                 {
                                     
-                                    temp.Add(node);
+                                    pending.Add(node);
                                 }
                             }
-                            if (list.Count == temp.Count || temp.Count == 0) added = true;
+                            if (list.Count == pending.Count || pending.Count == 0) added = true;
                             else
                             {
-                                list = temp;
+                                list = pending;
                                 added = false;
                             }
 
@@ -651,8 +648,8 @@ namespace QUADARIO.KhachHang
         }
         public static string PhongBanTreeRendered(int? phongbanId, string expand = null)
         {
-            Clear("PhongBanTreeKey1");
-            Clear("PhongBanTreeKey2");
+            Clear(PhongBanTreeKey_V1);
+            Clear(PhongBanTreeKey_V2);
             var rendered = cache[PhongBanTreeRendered_V1] as string;
 
             if (expand == null || expand == "cap") rendered = PhongBanTree_V1.FindNode(t => t.Data.PhongBanParentId == null).Render(
@@ -691,8 +688,8 @@ namespace QUADARIO.KhachHang
         
         public static string PhongBanTreeRenderByParent(int? phongbanParentId, string expand = null)
         {
-            Clear("PhongBanTreeKey1");
-            Clear("PhongBanTreeKey2");
+            Clear(PhongBanTreeKey_V1);
+            Clear(PhongBanTreeKey_V2);
             var list = new List<TreeNode<PhongBan>>();
             if (expand == "cap")
             {
@@ -919,19 +916,19 @@ namespace QUADARIO.KhachHang
                 if (item.Data.Loai != "donvi")
                 {
                    
-                    string temp = @"<a ng-click=""_lblClickChose('donvi', "+item.Data.Id+ @")"">" + MaHoaHtml(item.Data.Ten) + "</a>";
+                    string link = @"<a ng-click=""_lblClickChose('donvi', "+item.Data.Id+ @")"">" + MaHoaHtml(item.Data.Ten) + "</a>";
 
                     if (item.IsLeaf == false)
                     {
                         idPhongBan = item.Data.Id.ToString();
-                        innerHTML += "<li id=\"idPhongBan" + item.Data.Id + "\" class=\"liItem liPhongBan\"><i class=\"fa fa-building\" aria-hidden=\"true\"></i>"+temp;
+                        innerHTML += "<li id=\"idPhongBan" + item.Data.Id + "\" class=\"liItem liPhongBan\"><i class=\"fa fa-building\" aria-hidden=\"true\"></i>"+link;
                         innerHTML += "<a class=\"clsaExpand\" ng-click=\"_lblClickExpand("+ item.Data.Id + ")\"><i class=\"fa fa-caret-square-o-down\" aria-hidden=\"true\"></i></a>";
                         innerHTML += "</li>";
                     }
                     else
                     {
                         idPhongBan = item.Data.Id.ToString();
-                        innerHTML += "<li id=\"idPhongBan"+idPhongBan+"\" class=\"liItem liPhongBan\"><i class=\"fa fa-building\" aria-hidden=\"true\"></i>"+ temp+ "</li>";
+                        innerHTML += "<li id=\"idPhongBan"+idPhongBan+"\" class=\"liItem liPhongBan\"><i class=\"fa fa-building\" aria-hidden=\"true\"></i>"+ link+ "</li>";
                     }
 
                 }
@@ -941,8 +938,8 @@ namespace QUADARIO.KhachHang
             var listNguoiDung = KhachHangContext.NguoiDungs.All(strWhereIdNguoiDungs).ToList();
             foreach (var item in listNguoiDung)
             {
-                string temp = @"<a ng-click=""_lblClickChose('nguoidung', " + item.Id + @")"">" + MaHoaHtml(item.TenDayDu) + "</a>";
-                innerHTML += "<li id=\"idNhanVien" + item.Id + "\" class=\"liItem liNhanVien\"><i class=\"fa fa-user\" aria-hidden=\"true\"></i>"+ temp + "</li>";
+                string link = @"<a ng-click=""_lblClickChose('nguoidung', " + item.Id + @")"">" + MaHoaHtml(item.TenDayDu) + "</a>";
+                innerHTML += "<li id=\"idNhanVien" + item.Id + "\" class=\"liItem liNhanVien\"><i class=\"fa fa-user\" aria-hidden=\"true\"></i>"+ link + "</li>";
                
 
 
@@ -961,9 +958,9 @@ namespace QUADARIO.KhachHang
                 if (parent == null)
                     lock (locker)
                     {
-                        var parent1 = KhachHangContext.PhongBans.Single("PhongBanParentId is null");
+                        var root = KhachHangContext.PhongBans.Single("PhongBanParentId is null");
 
-                        parent = new TreeNode<PhongBan>(parent1);
+                        parent = new TreeNode<PhongBan>(root);
                         var list = KhachHangContext.PhongBans.All(orderBy: "[PhongBanParentId], [ThuTu]").ToList();
 
                         bool added;
@@ -1003,9 +1000,6 @@ namespace QUADARIO.KhachHang
             if (parent == null)
                 lock (locker)
                 {
-                    var parent1 = KhachHangContext.PhongBans.Single("PhongBanParentId is null");
-
-                    parent = new TreeNode<PhongBan>(parent1);
                     var list = KhachHangContext.PhongBans.All(orderBy: "[PhongBanParentId], [ThuTu]").ToList();
                     var parentPhongBan = KhachHangContext.PhongBans.LayDanhSachPhongBanTheoNguoiDung(nguoiDungId).FirstOrDefault();
                     parent = new TreeNode<PhongBan>(parentPhongBan);
@@ -1049,10 +1043,9 @@ namespace QUADARIO.KhachHang
                 if (parent == null)
                     lock (locker)
                     {
-                        var parent1 = KhachHangContext.PhongBans.Single("PhongBanParentId is null");
+                        var root = KhachHangContext.PhongBans.Single("PhongBanParentId is null");
 
-                        parent = new TreeNode<PhongBan>(parent1);
-                        var listAll = KhachHangContext.PhongBans.All();
+                        parent = new TreeNode<PhongBan>(root);
                         var list = KhachHangContext.PhongBans.All(where: "Loai='donvi' and CapTiepNhan is not null", orderBy: "[PhongBanParentId], [ThuTu]").ToList();
 
                         bool added;
@@ -1062,7 +1055,7 @@ namespace QUADARIO.KhachHang
                             added = true;
                             count = parent.Elements.Count;
 
-                            foreach (var node in list.ToList())
+                            foreach (var node in list)
                             {
                                 if (parent.FindNode(n => n.Data.Id == node.Id) != null)
                                     continue;
