@@ -97,10 +97,7 @@ namespace QUADARIO.KhachHang
         {
 
             string queryString = "SELECT top 10 DepartmentName,DepartmentID,StudyStatusName,StudentName,IDCard,Gender,BirthDay,PermanentResidence,WardInfo,DistrictName,ProvinceName,CountryName,IssuePlaceIDCard,Email,ContactPersonPhone,StudentID,CourseID,OriginCourseID,OlogyID,ClassStudentID,IssueDateIDCard FROM dbo.vw_psc1_Students WHERE StudentID like '%' + @masv + '%' or StudentName like N'%' + @masv + N'%'";
-            var dt = ExcuteQueryTimKiem(queryString, masv);
-            if (dt != null)
-                return dt;
-            return null;
+            return ExcuteQueryTimKiem(queryString, masv);
            
 
         }
@@ -108,10 +105,7 @@ namespace QUADARIO.KhachHang
         {
 
             string queryString = "dbo.sp_Onegate_ThongTinSinhVien ";
-            var dt = ExcuteQuerySP(masv, queryString);
-            if (dt != null)
-                return dt;
-            return null;
+            return ExcuteQuerySP(masv, queryString);
 
 
         }

@@ -221,13 +221,12 @@ namespace QUADARIO.KhachHang
         public List<PhongBan> RenderList(Func<T, int?> getId, Func<T, string> getName, Func<T, int?> getParent)
         {
             List<PhongBan> result = new List<PhongBan>();
-            PhongBan a = new PhongBan()
+            result.Add(new PhongBan()
             {
                 Id = (int)getId(Data),
                 Ten = getName(Data),
                 PhongBanParentId = getParent(Data)
-            };
-            result.Add(a);
+            });
             if (Parent != null)
             {
                 result.AddRange(Parent.RenderList(getId, getName, getParent));
@@ -241,11 +240,10 @@ namespace QUADARIO.KhachHang
         public List<PhongBan> GetListDelete(Func<T, int?> getId)
         {
             List<PhongBan> result = new List<PhongBan>();
-            PhongBan a = new PhongBan()
+            result.Add(new PhongBan()
             {
                 Id = (int)getId(Data)
-            };
-            result.Add(a);
+            });
             if (!IsLeaf)
             {
                 foreach (var child in Children)
@@ -259,12 +257,11 @@ namespace QUADARIO.KhachHang
         public List<PhongBan> GetList(Func<T, int?> getId, Func<T, string> getName)
         {
             List<PhongBan> result = new List<PhongBan>();
-            PhongBan a = new PhongBan()
+            result.Add(new PhongBan()
             {
                 Id = (int)getId(Data),
                 Ten = getName(Data)
-            };
-            result.Add(a);
+            });
             if (!IsLeaf)
             {
                 foreach (var child in Children)
