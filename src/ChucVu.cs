@@ -26,8 +26,8 @@ namespace QUADARIO.KhachHang
         public static IEnumerable<ChucVu> LayDanhSachChucVuNguoiDung(int? nguoiDungId)
         {
             var listNV = KhachHangContext.NhanViens.All(where: "NguoiDungId=@0", args: nguoiDungId);
-            var congTyIds = listNV.CommaSeparate(t => t.ChucVuId);
-            var listChucVu = KhachHangContext.ChucVus.All(where: "Id In (" + congTyIds + ")");
+            var chucVuIds = listNV.CommaSeparate(t => t.ChucVuId);
+            var listChucVu = KhachHangContext.ChucVus.All(where: "Id In (" + chucVuIds + ")");
             return listChucVu;
         }
 

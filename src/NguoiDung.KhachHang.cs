@@ -50,8 +50,8 @@ namespace QUADARIO.KhachHang
 
             if (!string.IsNullOrEmpty(keyword))
             {
-                var keyword1 = "%" + keyword + "%";
-                var keyword_1 = "\"" + keyword.Replace("\"", " ") + "\"";
+                var keywordLike = "%" + keyword + "%";
+                var keywordContains = "\"" + keyword.Replace("\"", " ") + "\"";
 
                 var sql = "select * from NguoiDung";
                 var where = "(Loai = 'khachhang' or Loai = 'vanglai')";
@@ -79,7 +79,7 @@ namespace QUADARIO.KhachHang
 
                 sql = sql + " where " + (!string.IsNullOrWhiteSpace(where) ? where : "1=2");
 
-                foreach (var item in KhachHangContext.Query(sql, new object[] { keyword, keyword1, keyword_1 }))
+                foreach (var item in KhachHangContext.Query(sql, new object[] { keyword, keywordLike, keywordContains }))
                 {
                     var ketqua = new DropdownKhachHang()
                     {

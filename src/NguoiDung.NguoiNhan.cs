@@ -60,24 +60,22 @@ namespace QUADARIO.KhachHang
                             var lstWhereDv = "";
                             if (dvId != null)
                             {
-                                var lstPbId = SecurityCache.PhongBanTree_V1.FindNode(t => t.Data.Id == dvId).GetList(t => t.Id, t => t.Ten).CommaSeparate(t => t.Id);
-                                lstWhereDv = lstPbId;
+                                lstWhereDv = SecurityCache.PhongBanTree_V1.FindNode(t => t.Data.Id == dvId).GetList(t => t.Id, t => t.Ten).CommaSeparate(t => t.Id);
                                 if (lstWhereDv != "''")
                                     lstWhere += " AND dv.Id IN (" + lstWhereDv + ")";
                             }
                             var lstResult = KhachHangContext.Query(query + " Where " + lstWhere, keyword);
                             if (lstResult.Count() == 0 && dvId != null)
                             {
-                                var dddl = KhachHangContext.PhongBans.Single(dvId.Value);
-                                var ldl = new DropdownDataSelect
+                                var donVi = KhachHangContext.PhongBans.Single(dvId.Value);
+                                lst.Add(new DropdownDataSelect
                                 {
-                                    Loai = dddl.Loai,
-                                    PhongBanId = dddl.Id,
-                                    TenPB = dddl.Ten,
-                                    DonViId = dddl.Id,
-                                    TenDonVi = dddl.Ten
-                                };
-                                lst.Add(ldl);
+                                    Loai = donVi.Loai,
+                                    PhongBanId = donVi.Id,
+                                    TenPB = donVi.Ten,
+                                    DonViId = donVi.Id,
+                                    TenDonVi = donVi.Ten
+                                });
                             }
                             else
                             {
@@ -259,8 +257,7 @@ namespace QUADARIO.KhachHang
                         }
                 }
             }
-            var lstYKienResult = lst.Take(10);
-            return lstYKienResult;
+            return lst.Take(10);
         }
     }
 }

@@ -97,8 +97,7 @@ namespace QUADARIO.KhachHang
                     this.MatKhau = this.MatKhau.AsEncodeMD5();
                     if (this.Loai == "khachhang")
                     {
-                        DateTime now = DateTime.Now;
-                        this.NgayDangKy = now;
+                        this.NgayDangKy = DateTime.Now;
                     }
                     ut.Insert<QUADARIO.KhachHang.NguoiDung>(this);
                     if (DanhSachNhomQuyenCuaNguoiDung != null)
@@ -115,10 +114,10 @@ namespace QUADARIO.KhachHang
                     {
                         foreach (var ds in DanhSachNhomLamViecCuaNguoiDung)
                         {
-                            QUADARIO.KhachHang.NguoiDungThamGiaNhom THNQ = new QUADARIO.KhachHang.NguoiDungThamGiaNhom();
-                            THNQ.NguoiDungId = this.Id;
-                            THNQ.NhomLamViecId = ds.Id;
-                            ut.Insert<QUADARIO.KhachHang.NguoiDungThamGiaNhom>(THNQ);
+                            QUADARIO.KhachHang.NguoiDungThamGiaNhom THGN = new QUADARIO.KhachHang.NguoiDungThamGiaNhom();
+                            THGN.NguoiDungId = this.Id;
+                            THGN.NhomLamViecId = ds.Id;
+                            ut.Insert<QUADARIO.KhachHang.NguoiDungThamGiaNhom>(THGN);
                         }
                     }
                     if (DanhSachThongTinNhanVienCuaNguoiDung != null)
@@ -200,17 +199,17 @@ namespace QUADARIO.KhachHang
                         }
                         if (this.DanhSachNhomLamViecCuaNguoiDung != null)
                         {
-                            var nguoidunglamtronhom = KhachHangContext.NguoiDungThamGiaNhoms.All(where: "NguoiDungId=@0", args: this.Id).ToList();
-                            foreach (QUADARIO.KhachHang.NguoiDungThamGiaNhom ds in nguoidunglamtronhom)
+                            var nguoidungthamgianhom = KhachHangContext.NguoiDungThamGiaNhoms.All(where: "NguoiDungId=@0", args: this.Id).ToList();
+                            foreach (QUADARIO.KhachHang.NguoiDungThamGiaNhom ds in nguoidungthamgianhom)
                             {
                                 ds.Delete();
                             }
                             foreach (var ds in DanhSachNhomLamViecCuaNguoiDung)
                             {
-                                QUADARIO.KhachHang.NguoiDungThamGiaNhom THNQ = new QUADARIO.KhachHang.NguoiDungThamGiaNhom();
-                                THNQ.NguoiDungId = this.Id;
-                                THNQ.NhomLamViecId = ds.Id;
-                                ut.Insert<QUADARIO.KhachHang.NguoiDungThamGiaNhom>(THNQ);
+                                QUADARIO.KhachHang.NguoiDungThamGiaNhom THGN = new QUADARIO.KhachHang.NguoiDungThamGiaNhom();
+                                THGN.NguoiDungId = this.Id;
+                                THGN.NhomLamViecId = ds.Id;
+                                ut.Insert<QUADARIO.KhachHang.NguoiDungThamGiaNhom>(THGN);
                             }
                         }
                         if (DanhSachThongTinNhanVienCuaNguoiDung != null && DanhSachThongTinNhanVienCuaNguoiDung.Count > 0)
@@ -274,8 +273,7 @@ namespace QUADARIO.KhachHang
         public static string convertToUnSign3(string s)
         {
             System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex("\\p{IsCombiningDiacriticalMarks}+");
-            string temp = s.Normalize(System.Text.NormalizationForm.FormD);
-            return regex.Replace(temp, String.Empty).Replace('\u0111', 'd').Replace('\u0110', 'D');
+            return regex.Replace(s.Normalize(System.Text.NormalizationForm.FormD), String.Empty).Replace('\u0111', 'd').Replace('\u0110', 'D');
         }
     }
 }

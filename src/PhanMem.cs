@@ -35,11 +35,11 @@ namespace QUADARIO.KhachHang
             using (var uow = new NDUnitOfWork())
             {
                 var list = KhachHangContext.PhanMems.All(where: "AppId = @0 or ParentId = @0", args: this.Id).ToList();
-                var obj = KhachHangContext.PhanMems.Single(this.Id);
+                var phanMem = KhachHangContext.PhanMems.Single(this.Id);
 
                 foreach (var item in list)
                 {
-                    if (obj.Loai == "app")
+                    if (phanMem.Loai == "app")
                         uow.Delete(item);
                     else
                     {
@@ -57,9 +57,9 @@ namespace QUADARIO.KhachHang
                     }
                 }
 
-                var list2 = KhachHangContext.DonViPhanMems.All(where: "AppId = @0", args: this.Id).ToList();
+                var donViPhanMems = KhachHangContext.DonViPhanMems.All(where: "AppId = @0", args: this.Id).ToList();
 
-                foreach (var item in list2)
+                foreach (var item in donViPhanMems)
                 {
                     uow.Delete(item);
                 }
